@@ -56,7 +56,6 @@ public class QTEBoss1 : MonoBehaviour {
 				myAudio.Play();
 				finalSound = true;
 				thisRenderer.sprite = lolSprite;
-				Destroy(movingObject);
 				Destroy(this.gameObject, myAudio.clip.length - 2f);
 			}
 			

@@ -73,6 +73,8 @@ public class JobTests {
 		Wait(3.1f);
 		Assert.Same(qte.harmonySounds[3], audio.clip);
 		Assert.Same(qte.lolSprite, qte.thisRenderer.sprite);
+		Assert.False(boss == null);
+		Wait(2f);
 		Assert.True(boss == null);
 	}
 
