@@ -29,7 +29,7 @@ public class RuneTrigger : MonoBehaviour {
 		}
 	}
 
-	void JokesOnYou() {
+	void StartLerp() {
 		canLerpNow = true;
 	}
 
@@ -42,7 +42,7 @@ public class RuneTrigger : MonoBehaviour {
 		if (col.tag == "Player" && isAnimating == false) {
 			col.gameObject.GetComponent<PlayerControl> ().canMove = false;
 			playerAnimator.SetBool("isMagic", true);
-			Invoke ("JokesOnYou", 3.5f);
+			Invoke ("StartLerp", 3.5f);
 			isAnimating = true;
 		}
 	}
