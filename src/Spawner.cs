@@ -14,11 +14,11 @@ public class Spawner : MonoBehaviour {
 			BossB.SetActive (true);
 		}
 		if (BossB == null) {
-			Invoke ("TreeMe", 3.5f);	
+			Invoke ("QuitGame", 3.5f);	
 		}
 	}
 
-	void TreeMe() {
+	void QuitGame() {
 		Application.Quit ();
 	}
 }
