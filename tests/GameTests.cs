@@ -4,14 +4,14 @@ using UnityEngine;
 using Xunit;
 
 // The engine's state is static: one class, whose tests xunit runs one at a time, each on a fresh scene.
-public class JobTests {
+public class GameTests {
 
 	const float Dt = 1f / 60;
 	readonly PlayerControl control;
 	readonly Animator animator;
 	readonly Collider2D collider;
 
-	public JobTests() {
+	public GameTests() {
 		Application.LoadLevel("Test");
 		var player = Make();
 		player.tag = "Player";
